@@ -57,6 +57,11 @@ public class PlayerBoneList : MonoBehaviour {
                 Destroy(bone.gameObject);
             }
         }
+
+        // Update Player
+        if (Player.Local != null) {
+            Player.Local.BoneCount = bones.Length - amount;
+        }
     }
 
     public void SpawnBones(int amount) {
