@@ -19,9 +19,11 @@ public class PlayerScore : MonoBehaviour {
 
     public Player Player {
         get { return player; }
-        // Assigning a new player does not unsubscribe from the previous one, and a null value
-        // leaves the labels as they were.
+        // A null value leaves the labels as they were.
         set {
+            if (player != null) {
+                player.Changed -= OnPlayerObjectChanged;
+            }
             player = value;
             if (player != null) {
                 Player.Changed += OnPlayerObjectChanged;
@@ -30,6 +32,10 @@ public class PlayerScore : MonoBehaviour {
                 OnPlayerObjectChanged();
             }
         }
+    }
+
+    private void OnDestroy() {
+        Player = null;
     }
 
     private void OnPlayerObjectChanged() {

@@ -42,7 +42,7 @@ public class VolumeOption : MonoBehaviour {
             return;
         }
 
-        // The mixer takes decibels, for example an amplitude of 0.5 becomes -10 dB, and 0 becomes
+        // The mixer takes decibels, for example an amplitude of 0.5 becomes -6 dB, and 0 becomes
         // -80 dB after clamping.
         GetAudioMixer().SetFloat(exposedParameterName, ToDecibels(value));
         // Settings are saved only when the mixer loads, so a missing mixer also leaves nothing
@@ -65,8 +65,8 @@ public class VolumeOption : MonoBehaviour {
     }
 
     private static float ToDecibels(float amplitude) {
-        // Uses 10·log2 of the amplitude, clamped to the mixer range of -80 to 0 dB.
-        return Mathf.Clamp(10 * Mathf.Log(amplitude, 2), -80, 0);
+        // Uses 20·log10 of the amplitude, clamped to the mixer range of -80 to 0 dB.
+        return Mathf.Clamp(20 * Mathf.Log(amplitude, 10), -80, 0);
     }
 
     private void InitSlider() {

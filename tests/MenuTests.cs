@@ -58,10 +58,10 @@ public class MenuTests {
 		Host.Run("slide MusicVolume 0");
 		Assert.Equal(-80, mixer["MusicVolume"]);
 		Host.Run("slide MusicVolume 0.5");
-		Assert.Equal((-10, 0.5f), (mixer["MusicVolume"], PlayerPrefs.GetFloat("MusicVolume", 1)));
+		Assert.Equal((-6.02, 0.5f), (System.Math.Round(mixer["MusicVolume"], 2), PlayerPrefs.GetFloat("MusicVolume", 1)));
 		mixer["MusicVolume"] = 0;
 		VolumeOption.Load("MusicVolume");
-		Assert.Equal(-10, mixer["MusicVolume"]);
+		Assert.Equal(-6.02, mixer["MusicVolume"], 2);
 		OptionsWindow.Show();
 		Engine.Frame();
 		Assert.Equal(2, Regex.Matches(Host.Run("show"), "MusicVolume 0.5").Count);
