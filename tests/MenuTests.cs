@@ -58,7 +58,8 @@ public class MenuTests {
 		Host.Run("slide MusicVolume 0");
 		Assert.Equal(-80, mixer["MusicVolume"]);
 		Host.Run("slide MusicVolume 0.5");
-		Assert.Equal((-6.02, 0.5f), (System.Math.Round(mixer["MusicVolume"], 2), PlayerPrefs.GetFloat("MusicVolume", 1)));
+		Assert.Equal(-6.02, mixer["MusicVolume"], 2);
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume", 1));
 		mixer["MusicVolume"] = 0;
 		VolumeOption.Load("MusicVolume");
 		Assert.Equal(-6.02, mixer["MusicVolume"], 2);
