@@ -22,15 +22,12 @@ public abstract class ModalWindow : MonoBehaviour {
     }
 
     private static Transform GetCanvasTransform() {
-        Transform transform = canvasTransform;
-        if (transform == null) {
+        if (canvasTransform == null) {
             // The first Canvas found is cached; a destroyed cached canvas compares equal to null,
             // so it is looked up again.
-            transform = FindObjectOfType<Canvas>().transform;
+            canvasTransform = FindObjectOfType<Canvas>().transform;
         }
-
-        canvasTransform = transform;
-        return transform;
+        return canvasTransform;
     }
 
     private static GameObject GetPrefab(string name) {

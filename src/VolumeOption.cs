@@ -44,7 +44,7 @@ public class VolumeOption : MonoBehaviour {
 
         // The mixer takes decibels, for example an amplitude of 0.5 becomes -6 dB, and 0 becomes
         // -80 dB after clamping.
-        GetAudioMixer().SetFloat(exposedParameterName, ToDecibels(value));
+        audioMixer.SetFloat(exposedParameterName, ToDecibels(value));
         // Settings are saved only when the mixer loads, so a missing mixer also leaves nothing
         // saved.
         PlayerPrefs.SetFloat(exposedParameterName, value);
@@ -52,11 +52,9 @@ public class VolumeOption : MonoBehaviour {
     }
 
     private static AudioMixer GetAudioMixer() {
-        AudioMixer audioMixer = VolumeOption.audioMixer;
-        if(audioMixer == null) {
+        if (audioMixer == null) {
             audioMixer = Resources.Load<AudioMixer>("AudioMixer");
         }
-        VolumeOption.audioMixer = audioMixer;
         return audioMixer;
     }
 
