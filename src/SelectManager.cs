@@ -13,8 +13,8 @@ public class SelectManager : MonoBehaviour {
 
     public void Multiplayer() {
         GameManager.OfflineMode = false;
-        // Offline mode is left unchanged here; GameManager.OfflineMode is what the Game scene
-        // reads.
+        // A single player game left PhotonNetwork offline; GameManager.OfflineMode is what the
+        // Game scene reads.
         PhotonNetwork.offlineMode = false;
         SceneManager.LoadScene("Lobby");
     }
