@@ -29,7 +29,6 @@ public class LobbyTests {
 		Peer("0.9", "Other");
 		Peer("1.0", "Table");
 		Host.Run("call Canvas Multiplayer");
-		Assert.True(GameObject.Find("Spinner") != null && GameObject.Find("Connect") == null);
 		Play.Until(() => GameObject.Find("RoomView(Clone)") != null);
 		Assert.Contains("RoomList\n    RoomView(Clone)\n      Name \"Table\"\n      PlayerCount \"1 / 2\"\n  RoomListText\n", Host.Run("show"));
 		Peer("1.0", "Table");
@@ -38,11 +37,16 @@ public class LobbyTests {
 
 	[Fact]
 	public void WithoutAServerTheLobbySaysSoAndConnectTriesAgain() {
-		var unused = new TcpListener(IPAddress.Loopback, 0);
-		unused.Start();
-		var port = ((IPEndPoint)unused.LocalEndpoint).Port;
-		unused.Stop();
+		// A server that takes the connection and never answers keeps the lobby connecting.
+		var silent = new TcpListener(IPAddress.Loopback, 0);
+		silent.Start();
+		var port = ((IPEndPoint)silent.LocalEndpoint).Port;
 		System.Environment.SetEnvironmentVariable("PHOTON_PORT", port.ToString());
+		Host.Run("call Canvas Multiplayer");
+		Host.Run("wait 5");
+		Assert.True(GameObject.Find("Spinner") != null && GameObject.Find("Connect") == null);
+		silent.Stop();
+		Host.Run("key Escape");
 		Host.Run("call Canvas Multiplayer");
 		Play.Until(() => Play.Text("RoomListText") == "Unable to connect to server.");
 		Assert.True(GameObject.Find("Spinner") == null && GameObject.Find("Connect") != null);
